@@ -16,11 +16,18 @@ namespace DataDownloadCS.DownloadService {
     [System.Web.Services.WebServiceBindingAttribute(Name="CustomerDataServiceSoap", Namespace="http://s.mappoint.net/mappoint-30/")]
     public class CustomerDataService : System.Web.Services.Protocols.SoapHttpClientProtocol {
         /// <summary>
-        /// Every new instance points at this fixed endpoint. Set Url after construction to target
-        /// another host.
+        /// Every new instance points at the endpoint of the appSettings entry
+        /// "DataDownloadCS.DownloadService.CustomerDataService" when the config file has it, else
+        /// at this fixed endpoint. Set Url after construction to target another host.
         /// </summary>
         public CustomerDataService() {
-            this.Url = "https://dataservice.example/CustomerData-30/CustomerDataService.asmx";
+            string urlSetting = System.Configuration.ConfigurationManager.AppSettings["DataDownloadCS.DownloadService.CustomerDataService"];
+            if ((urlSetting != null)) {
+                this.Url = urlSetting;
+            }
+            else {
+                this.Url = "https://dataservice.example/CustomerData-30/CustomerDataService.asmx";
+            }
         }
 
         /// <summary>

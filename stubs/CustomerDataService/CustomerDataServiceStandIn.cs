@@ -1,0 +1,251 @@
+// A small working stand-in for the customer data service, which cannot be had here. It answers the
+// SOAP calls of the client's CustomerDataService proxy over HttpListener, for one account (a plain
+// stand-in for the service's sign-in), and exports the entity data that it keeps in a data folder:
+// <data folder>/<environment>/<data source>/<entity type>.txt, tab-delimited UTF-8 text with a header row.
+namespace CustomerDataServiceStandIn
+{
+    using System;
+    using System.Collections.Concurrent;
+    using System.IO;
+    using System.IO.Compression;
+    using System.Linq;
+    using System.Net;
+    using System.Text;
+    using System.Threading;
+    using System.Threading.Tasks;
+    using System.Xml;
+    using System.Xml.Serialization;
+    using DataDownloadCS.DownloadService;
+
+    public class CustomerDataServiceStandIn
+    {
+        private const string SoapNamespace = "http://schemas.xmlsoap.org/soap/envelope/";
+
+        private class Job
+        {
+            public volatile JobState State = JobState.Pending;
+            public MemoryStream Data = new MemoryStream();
+            public Task Work;
+        }
+
+        private HttpListener listener = new HttpListener();
+        private string account;
+        private string dataFolder;
+        private ConcurrentDictionary<string, Job> jobs = new ConcurrentDictionary<string, Job>();
+
+        static int Main(string[] args)
+        {
+            if (args.Length != 4)
+            {
+                Console.WriteLine("Usage: CustomerDataService.exe <prefix, such as http://localhost:8080/> <user name> <password> <data folder>");
+                return 1;
+            }
+            new CustomerDataServiceStandIn(args[0], args[1], args[2], args[3]).Start();
+            Console.WriteLine("Stand-in for the customer data service listening on " + args[0]);
+            Thread.Sleep(Timeout.Infinite);
+            return 0;
+        }
+
+        public CustomerDataServiceStandIn(string prefix, string userName, string password, string dataFolder)
+        {
+            listener.Prefixes.Add(prefix);
+            account = userName + ":" + password;
+            this.dataFolder = dataFolder;
+        }
+
+        public void Start()
+        {
+            listener.Start();
+            new Thread(() =>
+            {
+                while (true)
+                {
+                    HttpListenerContext context = listener.GetContext();
+                    Task.Run(() => Answer(context));
+                }
+            }) { IsBackground = true }.Start();
+        }
+
+        private void Answer(HttpListenerContext context)
+        {
+            HttpListenerResponse response = context.Response;
+            using (response)
+            {
+                if (!SignedIn(context.Request.Headers["Authorization"]))
+                {
+                    context.Request.InputStream.CopyTo(Stream.Null);
+                    response.StatusCode = 401;
+                    response.AddHeader("WWW-Authenticate", "Basic realm=\"customer data service stand-in\"");
+                    return;
+                }
+                if (context.Request.HttpMethod == "GET")
+                {
+                    // The download URL that GetDownloadFileURL hands out: /files/<job ID>.
+                    Job job;
+                    string jobID = context.Request.Url.AbsolutePath.Substring("/files/".Length);
+                    if (!jobs.TryGetValue(jobID, out job) || job.State != JobState.CompletedSuccess)
+                    {
+                        response.StatusCode = 404;
+                        return;
+                    }
+                    job.Data.WriteTo(response.OutputStream);
+                    return;
+                }
+                response.ContentType = "text/xml; charset=utf-8";
+                XmlWriter writer = XmlWriter.Create(response.OutputStream, new XmlWriterSettings { Encoding = new UTF8Encoding(false) });
+                writer.WriteStartElement("soap", "Envelope", SoapNamespace);
+                writer.WriteStartElement("soap", "Body", SoapNamespace);
+                try
+                {
+                    XmlDocument request = new XmlDocument();
+                    request.Load(context.Request.InputStream);
+                    XmlElement call = (XmlElement)request.SelectSingleNode("/*/*[local-name()='Body']/*");
+                    string result = Call(call, context.Request.Url.GetLeftPart(UriPartial.Authority));
+                    writer.WriteStartElement(call.LocalName + "Response", call.NamespaceURI);
+                    if (result != null)
+                        writer.WriteElementString(call.LocalName + "Result", call.NamespaceURI, result);
+                    writer.WriteEndElement();
+                }
+                catch (Exception ex)
+                {
+                    response.StatusCode = 500;
+                    writer.WriteStartElement("soap", "Fault", SoapNamespace);
+                    writer.WriteElementString("faultcode", "soap:Server");
+                    writer.WriteElementString("faultstring", ex.Message);
+                    writer.WriteEndElement();
+                }
+                writer.Close();
+            }
+        }
+
+        private bool SignedIn(string authorization)
+        {
+            try
+            {
+                return authorization != null && authorization.StartsWith("Basic ")
+                    && Encoding.UTF8.GetString(Convert.FromBase64String(authorization.Substring(6))) == account;
+            }
+            catch (FormatException)
+            {
+                return false;
+            }
+        }
+
+        /// <summary>
+        /// Runs the operation named by the body's element and returns its result as text, or null
+        /// for an operation that returns nothing.
+        /// </summary>
+        private string Call(XmlElement call, string host)
+        {
+            switch (call.LocalName)
+            {
+                case "StartDownload":
+                    DownloadSpecification specification = Read<DownloadSpecification>(call, "specification");
+                    Job download = new Job();
+                    string jobID = Guid.NewGuid().ToString();
+                    jobs[jobID] = download;
+                    Run(download, () => Export(download, specification));
+                    return jobID;
+
+                case "GetJobState":
+                    Job job = FindJob(call);
+                    // Answers once the job has ended or a second has passed, so that a client that
+                    // polls once a minute seldom waits for a job this small.
+                    if (job.Work != null)
+                        job.Work.Wait(1000);
+                    return job.State.ToString();
+
+                case "GetDownloadFileURL":
+                    if (FindJob(call).State != JobState.CompletedSuccess)
+                        throw new InvalidOperationException("The job has not completed successfully");
+                    return host + "/files/" + Read<string>(call, "jobID");
+
+                default:
+                    throw new NotSupportedException("Unknown operation: " + call.LocalName);
+            }
+        }
+
+        private static T Read<T>(XmlElement call, string parameter)
+        {
+            XmlNode element = call.SelectSingleNode("*[local-name()='" + parameter + "']");
+            XmlSerializer serializer = new XmlSerializer(typeof(T), new XmlRootAttribute(parameter) { Namespace = call.NamespaceURI });
+            return (T)serializer.Deserialize(new XmlNodeReader(element));
+        }
+
+        private Job FindJob(XmlElement call)
+        {
+            Job job;
+            if (!jobs.TryGetValue(Read<string>(call, "jobID"), out job))
+                throw new ArgumentException("Unknown job ID");
+            return job;
+        }
+
+        private void Run(Job job, Action work)
+        {
+            job.State = JobState.Pending;
+            job.Work = Task.Run(() =>
+            {
+                job.State = JobState.InProcess;
+                try
+                {
+                    work();
+                    job.State = JobState.CompletedSuccess;
+                }
+                catch (Exception)
+                {
+                    job.State = JobState.CompletedFailure;
+                }
+            });
+        }
+
+        private string EntityFile(LocationDataEnvironment environment, string dataSourceName, string entityTypeName)
+        {
+            return Path.Combine(dataFolder, environment.ToString(), dataSourceName, entityTypeName + ".txt");
+        }
+
+        private void Export(Job job, DownloadSpecification specification)
+        {
+            string[] lines = File.ReadAllLines(EntityFile(specification.Environment, specification.DataSourceName, specification.EntityTypeName), Encoding.UTF8)
+                .Where(line => line.Length > 0).ToArray();
+            string format = specification.Format.ToString();
+            string fileName = specification.EntityTypeName;
+            byte[] file;
+            if (format.StartsWith("AccessXml"))
+            {
+                // A root holding one element per record, one child per field.
+                string[] fields = lines[0].Split('\t');
+                MemoryStream xml = new MemoryStream();
+                using (XmlWriter writer = XmlWriter.Create(xml, new XmlWriterSettings { Indent = true }))
+                {
+                    writer.WriteStartElement("dataroot");
+                    foreach (string line in lines.Skip(1))
+                    {
+                        string[] values = line.Split('\t');
+                        writer.WriteStartElement(XmlConvert.EncodeLocalName(specification.EntityTypeName));
+                        for (int i = 0; i < fields.Length; i++)
+                            writer.WriteElementString(XmlConvert.EncodeLocalName(fields[i]), i < values.Length ? values[i] : "");
+                        writer.WriteEndElement();
+                    }
+                    writer.WriteEndElement();
+                }
+                file = xml.ToArray();
+                fileName += ".xml";
+            }
+            else
+            {
+                string delimiter = format.StartsWith("Tab") ? "\t" : format.StartsWith("Pipe") ? "|" : ",";
+                Encoding encoding = format.EndsWith("UTF8") ? new UTF8Encoding(false) : Encoding.GetEncoding("iso-8859-1");
+                file = encoding.GetBytes(string.Concat(lines.Select(line => line.Replace("\t", delimiter) + "\r\n")));
+                fileName += ".txt";
+            }
+            if (specification.Compressed)
+            {
+                using (ZipArchive zip = new ZipArchive(job.Data, ZipArchiveMode.Create, true))
+                using (Stream entry = zip.CreateEntry(fileName).Open())
+                    entry.Write(file, 0, file.Length);
+            }
+            else
+                job.Data.Write(file, 0, file.Length);
+        }
+    }
+}
