@@ -23,6 +23,20 @@ namespace DataDownloadCS.Tests
             Assert.Equal(SampleLines.Select(line => line.Replace('\t', '|')), File.ReadAllLines("out/stores.txt", Encoding.GetEncoding("iso-8859-1")));
         }
 
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void StatusLinesAppearOnlyWhenVerbose(bool verbose)
+        {
+            Client.Result result = verbose
+                ? Service.Download("/d", "Sample", "/t", "Stores", "/f", "out/verbose.xml", "/v")
+                : Service.Download("/d", "Sample", "/t", "Stores", "/f", "out/verbose.xml");
+
+            Assert.Equal(0, result.ExitCode);
+            Assert.Equal(verbose, result.Output.Contains("JobID = '"));
+            Assert.Equal(verbose, result.Output.Contains("File URL is '"));
+        }
+
         [Fact]
         public void CompressedDownloadIsAZipHoldingTheXmlOfTheRows()
         {

@@ -62,8 +62,7 @@ namespace DataDownload
         {
             myStandardOut = System.Console.Out;
             myStandardError = System.Console.Error;
-            // Verbose is already on here, so the /verbose flag changes nothing.
-            verboseLogging = true;
+            verboseLogging = false;
         }
 
 		private void DownloadFile ( )
