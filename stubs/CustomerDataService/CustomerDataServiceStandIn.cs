@@ -1,6 +1,6 @@
 // A small working stand-in for the customer data service, which cannot be had here. It answers the
 // SOAP calls of the client's CustomerDataService proxy over HttpListener, for one account (a plain
-// stand-in for the service's sign-in), and exports the entity data that it keeps in a data folder:
+// stand-in for the service's sign-in), and exports and loads the entity data that it keeps in a data folder:
 // <data folder>/<environment>/<data source>/<entity type>.txt, tab-delimited UTF-8 text with a header row.
 namespace CustomerDataServiceStandIn
 {
@@ -25,6 +25,7 @@ namespace CustomerDataServiceStandIn
         {
             public volatile JobState State = JobState.Pending;
             public MemoryStream Data = new MemoryStream();
+            public UploadSpecification Upload;
             public Task Work;
         }
 
@@ -112,6 +113,7 @@ namespace CustomerDataServiceStandIn
                     writer.WriteStartElement("soap", "Fault", SoapNamespace);
                     writer.WriteElementString("faultcode", "soap:Server");
                     writer.WriteElementString("faultstring", ex.Message);
+                    writer.WriteElementString("detail", "");
                     writer.WriteEndElement();
                 }
                 writer.Close();
@@ -147,6 +149,28 @@ namespace CustomerDataServiceStandIn
                     Run(download, () => Export(download, specification));
                     return jobID;
 
+                case "StartUpload":
+                    Job upload = new Job { State = JobState.Loading, Upload = Read<UploadSpecification>(call, "specification") };
+                    string uploadJobID = Guid.NewGuid().ToString();
+                    jobs[uploadJobID] = upload;
+                    return uploadJobID;
+
+                case "UploadData":
+                    Job receiving = FindUpload(call);
+                    byte[] buffer = Read<byte[]>(call, "buffer");
+                    lock (receiving)
+                    {
+                        receiving.Data.Position = Read<long>(call, "bytesPreviouslyUploaded");
+                        receiving.Data.Write(buffer, 0, buffer.Length);
+                        return receiving.Data.Length.ToString();
+                    }
+
+                case "FinishUpload":
+                    Job finished = FindUpload(call);
+                    long totalFileSize = Read<long>(call, "totalFileSize");
+                    Run(finished, () => Load(finished, totalFileSize));
+                    return null;
+
                 case "GetJobState":
                     Job job = FindJob(call);
                     // Answers once the job has ended or a second has passed, so that a client that
@@ -180,6 +204,14 @@ namespace CustomerDataServiceStandIn
             return job;
         }
 
+        private Job FindUpload(XmlElement call)
+        {
+            Job job = FindJob(call);
+            if (job.Upload == null || job.State != JobState.Loading)
+                throw new InvalidOperationException("The job is not an upload that is still loading");
+            return job;
+        }
+
         private void Run(Job job, Action work)
         {
             job.State = JobState.Pending;
@@ -201,6 +233,19 @@ namespace CustomerDataServiceStandIn
         private string EntityFile(LocationDataEnvironment environment, string dataSourceName, string entityTypeName)
         {
             return Path.Combine(dataFolder, environment.ToString(), dataSourceName, entityTypeName + ".txt");
+        }
+
+        /// <summary>
+        /// Keeps the uploaded file as the data of its entity type, rows as given: geocoding is
+        /// beyond a stand-in.
+        /// </summary>
+        private void Load(Job job, long totalFileSize)
+        {
+            if (job.Data.Length != totalFileSize)
+                throw new InvalidDataException("totalFileSize differs from the bytes uploaded");
+            string file = EntityFile(job.Upload.Environment, job.Upload.DataSourceName, job.Upload.EntityTypeName);
+            Directory.CreateDirectory(Path.GetDirectoryName(file));
+            File.WriteAllBytes(file, job.Data.ToArray());
         }
 
         private void Export(Job job, DownloadSpecification specification)
