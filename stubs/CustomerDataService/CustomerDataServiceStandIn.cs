@@ -144,16 +144,12 @@ namespace CustomerDataServiceStandIn
                 case "StartDownload":
                     DownloadSpecification specification = Read<DownloadSpecification>(call, "specification");
                     Job download = new Job();
-                    string jobID = Guid.NewGuid().ToString();
-                    jobs[jobID] = download;
+                    string jobID = Add(download);
                     Run(download, () => Export(download, specification));
                     return jobID;
 
                 case "StartUpload":
-                    Job upload = new Job { State = JobState.Loading, Upload = Read<UploadSpecification>(call, "specification") };
-                    string uploadJobID = Guid.NewGuid().ToString();
-                    jobs[uploadJobID] = upload;
-                    return uploadJobID;
+                    return Add(new Job { State = JobState.Loading, Upload = Read<UploadSpecification>(call, "specification") });
 
                 case "UploadData":
                     Job receiving = FindUpload(call);
@@ -194,6 +190,13 @@ namespace CustomerDataServiceStandIn
             XmlNode element = call.SelectSingleNode("*[local-name()='" + parameter + "']");
             XmlSerializer serializer = new XmlSerializer(typeof(T), new XmlRootAttribute(parameter) { Namespace = call.NamespaceURI });
             return (T)serializer.Deserialize(new XmlNodeReader(element));
+        }
+
+        private string Add(Job job)
+        {
+            string jobID = Guid.NewGuid().ToString();
+            jobs[jobID] = job;
+            return jobID;
         }
 
         private Job FindJob(XmlElement call)
