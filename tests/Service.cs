@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
-using CustomerDataServiceStandIn;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
