@@ -261,7 +261,8 @@ namespace CustomerDataServiceStandIn
             if (format.StartsWith("AccessXml"))
             {
                 // A root holding one element per record, one child per field.
-                string[] fields = lines[0].Split('\t');
+                string[] fields = lines[0].Split('\t').Select(XmlConvert.EncodeLocalName).ToArray();
+                string record = XmlConvert.EncodeLocalName(specification.EntityTypeName);
                 MemoryStream xml = new MemoryStream();
                 using (XmlWriter writer = XmlWriter.Create(xml, new XmlWriterSettings { Indent = true }))
                 {
@@ -269,9 +270,9 @@ namespace CustomerDataServiceStandIn
                     foreach (string line in lines.Skip(1))
                     {
                         string[] values = line.Split('\t');
-                        writer.WriteStartElement(XmlConvert.EncodeLocalName(specification.EntityTypeName));
+                        writer.WriteStartElement(record);
                         for (int i = 0; i < fields.Length; i++)
-                            writer.WriteElementString(XmlConvert.EncodeLocalName(fields[i]), i < values.Length ? values[i] : "");
+                            writer.WriteElementString(fields[i], i < values.Length ? values[i] : "");
                         writer.WriteEndElement();
                     }
                     writer.WriteEndElement();
