@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using Xunit;
@@ -33,10 +34,7 @@ namespace DataDownloadCS.Tests
         public static Client.Result Download(params string[] options)
         {
             string[] account = { "/userName", UserName, "/password", Password, "/environment", "Staging" };
-            string[] args = new string[account.Length + options.Length];
-            account.CopyTo(args, 0);
-            options.CopyTo(args, account.Length);
-            return Client.Run(args);
+            return Client.Run(account.Concat(options).ToArray());
         }
     }
 }
