@@ -33,6 +33,8 @@ namespace CustomerDataServiceStandIn
         private string account;
         private string dataFolder;
         private ConcurrentDictionary<string, Job> jobs = new ConcurrentDictionary<string, Job>();
+        // XmlSerializer caches none made with an XmlRootAttribute, so each is made once here.
+        private static ConcurrentDictionary<(Type, string, string), XmlSerializer> serializers = new ConcurrentDictionary<(Type, string, string), XmlSerializer>();
 
         static int Main(string[] args)
         {
@@ -188,7 +190,8 @@ namespace CustomerDataServiceStandIn
         private static T Read<T>(XmlElement call, string parameter)
         {
             XmlNode element = call.SelectSingleNode("*[local-name()='" + parameter + "']");
-            XmlSerializer serializer = new XmlSerializer(typeof(T), new XmlRootAttribute(parameter) { Namespace = call.NamespaceURI });
+            XmlSerializer serializer = serializers.GetOrAdd((typeof(T), parameter, call.NamespaceURI),
+                key => new XmlSerializer(key.Item1, new XmlRootAttribute(key.Item2) { Namespace = key.Item3 }));
             return (T)serializer.Deserialize(new XmlNodeReader(element));
         }
 
