@@ -72,6 +72,9 @@ namespace CustomerDataServiceStandIn
         private void Answer(HttpListenerContext context)
         {
             HttpListenerResponse response = context.Response;
+            // One request a connection: under Mono, a request sent on a kept-alive connection is
+            // now and then lost ("ReceiveFailure", "The socket has been shut down").
+            response.KeepAlive = false;
             using (response)
             {
                 if (!SignedIn(context.Request.Headers["Authorization"]))
