@@ -37,15 +37,17 @@ namespace DataDownloadCS.Tests
             Assert.Equal(verbose, result.Output.Contains("File URL is '"));
         }
 
-        [Fact]
-        public void CompressedDownloadIsAZipHoldingTheXmlOfTheRows()
+        [Theory]
+        [InlineData("out")]
+        [InlineData("out/a.zip.d")]
+        public void CompressedDownloadIsAZipHoldingTheXmlOfTheRows(string folder)
         {
-            File.Delete("out/stores.xml.zip");
+            File.Delete(folder + "/stores.xml.zip");
 
-            Client.Result result = Service.Download("/d", "Sample", "/t", "Stores", "/o", "AccessXml2002", "/f", "out/stores.xml", "/compressed");
+            Client.Result result = Service.Download("/d", "Sample", "/t", "Stores", "/o", "AccessXml2002", "/f", folder + "/stores.xml", "/compressed");
 
             Assert.Equal(0, result.ExitCode);
-            using (ZipArchive zip = ZipFile.OpenRead("out/stores.xml.zip"))
+            using (ZipArchive zip = ZipFile.OpenRead(folder + "/stores.xml.zip"))
             {
                 XElement root = XElement.Load(zip.Entries.Single().Open());
                 string[] fields = SampleLines[0].Split('\t');

@@ -116,11 +116,10 @@ namespace DataDownload
 				if (verboseLogging)
 					myStandardOut.WriteLine ( "File URL is '" + fileURL + "'");
 
-				// The .zip suffix is added only when ".zip" appears nowhere in the path. A path
-				// such as "a.zip.d/out" is therefore left unchanged.
+				// The .zip suffix is added only when ".zip" appears nowhere in the file name.
 				if (specification.Compressed)
 				{
-					if (downloadFilePath.IndexOf(".zip") < 0)
+					if (Path.GetFileName(downloadFilePath).IndexOf(".zip") < 0)
 						downloadFilePath += ".zip";
 				}
 
