@@ -1,7 +1,6 @@
 namespace DataDownload
 {
 	using System;
-    using System.Runtime.CompilerServices;
     using System.IO;
     using System.Net;
     using CommandLineParse;
@@ -47,8 +46,6 @@ namespace DataDownload
 			}
 			catch (Exception ex)
 			{
-				string message = ex.Message;
-
 				client.myStandardError.WriteLine(ex.Message);
 				client.myStandardOut.WriteLine("Download job has failed");
 				
